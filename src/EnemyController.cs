@@ -1,63 +1,59 @@
-using System;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 /// <summary>
-/// Base enemy: one hit destroys it, adds its points, plays the explosion and removes it.
+/// Base for all enemies: takes its shield and score from EnemyData, removes itself when outside the
+/// play area, and handles damage and destruction.
 /// </summary>
-public abstract class EnemyController : MonoBehaviour, IHit {
-
+public class EnemyController : MonoBehaviour
+{
     [SerializeField]
-    private int _point;
+    private EnemyData _enemyData;
 
-    [SerializeField]
-    private float _hitsDamage;
+    private BulletCannonManager _bulletCannonManager;
 
-    public void Hit() {
-        // 爆発音
-        AudioManager.Instance.PlaySoundEffect(AudioManager.SoundEffect.Explosion);
+    private int _shield;
 
-        // ポイント加算
-        GameManager.Instance.AddPoint(_point);
+    protected BulletCannonManager BulletCannonManager => _bulletCannonManager;
 
-        // エフェクト
-        var effect = Instantiate(GameManager.Instance.AllEnemiesManager.DeathEffectPrefab);
-        effect.transform.position = transform.position;
-        // The effect is parented to the sky, not the enemy, so it outlives the Destroy below and
-        // goes after 0.5 seconds.
-        effect.transform.parent = GameManager.Instance.SkyManager.transform;
-        Destroy(effect, 0.5f);
-
-        // Runs before Destroy so subclasses can still use the child cannon and the current
-        // position.
-        HitAfter();
-
-        Destroy(gameObject);
+    public virtual void Start()
+    {
+        // Every enemy prefab must have a child named "BulletCannon" with a BulletCannonManager, or
+        // Start throws.
+        _bulletCannonManager = transform.Find("BulletCannon").GetComponent<BulletCannonManager>();
+        _shield = _enemyData.Shield;
     }
 
-    public float Damage {
-        get {
-            return _hitsDamage;
-        }
-    }
-
-    protected BulletCannonManager BulletCannonManager;
-
-    public virtual void Start() {
-        // Every enemy needs a BulletCannonManager in its children; without one this throws.
-        BulletCannonManager = GetComponentInChildren<BulletCannonManager>();
-        // 敵キャラが放つ弾の、射線後の処理を追加
-        BulletCannonManager.afterFire += AfterFire;
-    }
-
-    public virtual void Update() {
+    // Update is called once per frame
+    public virtual void Update()
+    {
         GameManager.Instance.CheckLocalBorder(transform.localPosition, gameObject);
     }
 
-    protected virtual void HitAfter() {
+    /// <summary>
+    /// Returns true only on the hit that destroys the enemy.
+    /// </summary>
+    public bool Hit(int damge)
+    {
+        _shield -= damge;
+        // Strictly below zero, so an enemy with shield N survives hits totalling exactly N and
+        // needs N+1 damage to die.
+        if (_shield < 0)
+        {
+            GameManager.Instance.AddScore(_enemyData.Score);
+
+            GameManager.Instance.InstantiateExplosion(transform.position, transform.parent);
+
+            // Runs before Destroy so subclasses still have a live object.
+            HitAfter();
+
+            Destroy(gameObject);
+            return true;
+        }
+
+        return false;
     }
 
-    protected virtual void AfterFire(float degree) {
+    protected virtual void HitAfter()
+    {
     }
-
 }

@@ -60,7 +60,7 @@ public class SelectManager : MonoBehaviour
         ShowDifficulty(_selectedDifficulty);
         ShowClearStages(_selectedStage, _clearStages[(int)_selectedDifficulty]);
 
-        _fadePanel.GetComponent<FadePanelController>().FadeIn(FadeSpeed);
+        _fadePanel.GetComponent<FadePanelController>().FadeIn(FadeSpeed, null);
     }
 
     public void Update()
