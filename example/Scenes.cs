@@ -149,14 +149,18 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The camera, the audio manager and a 540x960 canvas, which it returns.
+    /// The camera, the audio manager with its Music and SoundEffects sources, and a 540x960 canvas,
+    /// which it returns.
     /// </summary>
     private static Transform Common()
     {
-        Make("Main Camera", sprite: false, tag: "MainCamera").AddComponent<Camera>();
+        var camera = Make("Main Camera", sprite: false, tag: "MainCamera");
+        camera.AddComponent<Camera>();
+        camera.transform.position = new Vector3(0f, 0f, -10f);
         var audio = Make("AudioManager", sprite: false);
-        Add<AudioManager>(audio, "_musicSource", audio.AddComponent<AudioSource>(),
-            "_soundEffectSource", audio.AddComponent<AudioSource>(), "_musicClips", Music, "_soundEffectClips", Effects);
+        Add<AudioManager>(audio, "_musicSource", Make("Music", audio.transform, sprite: false).AddComponent<AudioSource>(),
+            "_soundEffectSource", Make("SoundEffects", audio.transform, sprite: false).AddComponent<AudioSource>(),
+            "_musicClips", Music, "_soundEffectClips", Effects);
         var canvas = new GameObject("Canvas");
         canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(540f, 960f);
         canvas.AddComponent<CustomGraphicRaycaster>();
@@ -220,9 +224,13 @@ public static class Scenes
         return Prefab(stage);
     }
 
-    private static void Spawner(GameObject ground, float y, GameObject prefab, int direction, int position, float x, int count, float interval) =>
+    /// <summary>
+    /// An EnemyManager at (x, y) on the ground; direction is Front, Back, Left or Right, position Point
+    /// or Random.
+    /// </summary>
+    public static GameObject Spawner(GameObject ground, float y, GameObject prefab, int direction, int position, float x, int count, float interval) =>
         Add<EnemyManager>(Make("EnemyManager", ground.transform, x, y), "_enemyPrefab", prefab,
-            "_emergeDirection", direction, "_emergePosition", position, "_count", count, "_interval", interval);
+            "_emergeDirection", direction, "_emergePosition", position, "_count", count, "_interval", interval).gameObject;
 
     private static void Copy(GameObject prefab, GameObject parent, float x, float y)
     {

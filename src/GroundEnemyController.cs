@@ -41,7 +41,7 @@ public class GroundEnemyController : MonoBehaviour
                 _bulletCannonManager.enabled = true;
             }
         }
-        else if (_spriteRenderer.enabled)
+        if (_spriteRenderer.enabled)
         {
             // Only checked once the sprite is visible, so an enemy still above the screen is never
             // mistaken for one that has left.

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,16 +11,30 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Drives the example's scenes as the host does: load, step frames, find what they show.
+/// Drives the example's scenes as the host does: load, step frames, tap and drag, find what they show.
 /// </summary>
 static class Play
 {
     public const float Frame = 1f / 30f;
 
-    public static void Load(string scene)
+    private static readonly string Prefs = Path.Combine(Path.GetTempPath(), "shooter-tests", "playerprefs.txt");
+
+    public static GameObject Player => GameObject.Find("Player");
+
+    public static AudioSource Music => GameObject.Find("Music").GetComponent<AudioSource>();
+
+    public static List<string> Heard =>
+        GameObject.Find("SoundEffects").GetComponent<AudioSource>().PlayedOneShots.Select(clip => clip.name).ToList();
+
+    /// <summary>
+    /// Starts the program afresh on a scene; setup runs before it, and saved progress is kept only when asked.
+    /// </summary>
+    public static void Load(string scene, Action setup = null, bool keepPrefs = false)
     {
-        Driver.Reset();
+        if (!keepPrefs && File.Exists(Prefs)) File.Delete(Prefs);
+        Driver.Reset(0, Prefs);
         Scenes.Register();
+        setup?.Invoke();
         SceneManager.LoadScene(scene);
         Driver.Step(Frame);
     }
@@ -30,14 +47,25 @@ static class Play
     /// <summary>
     /// Picks the difficulty and stage on the select screen, then loads the game.
     /// </summary>
-    public static void Game(SelectManager.Difficulty difficulty = SelectManager.Difficulty.Normal, int stage = 1)
+    public static void Game(SelectManager.Difficulty difficulty = SelectManager.Difficulty.Normal, int stage = 1, Action setup = null)
     {
-        Load("SelectScene");
+        Load("SelectScene", setup);
         For(1.5f);
         var select = Find<SelectManager>();
+        select.SelectDifficulty((int)(difficulty == SelectManager.Difficulty.Hard ? SelectManager.Difficulty.Easy : SelectManager.Difficulty.Hard));
         select.SelectDifficulty((int)difficulty);
         select.SelectStage(stage);
         SceneManager.LoadScene("GameScene");
+        Driver.Step(Frame);
+    }
+
+    /// <summary>
+    /// Removes the running stage, as its ground does at its end, so that only a test's own objects act.
+    /// </summary>
+    public static void Quiet()
+    {
+        Driver.Step(Frame);
+        UnityEngine.Object.Destroy(GameObject.Find("Stage" + SelectManager.SelectedStage + "(Clone)"));
         Driver.Step(Frame);
     }
 
@@ -46,10 +74,22 @@ static class Play
     /// </summary>
     public static GameObject Spawn(string prefab, float x, float y)
     {
-        var spawned = Object.Instantiate(Scenes.Prefabs[prefab]);
+        var spawned = UnityEngine.Object.Instantiate(Scenes.Prefabs[prefab]);
         spawned.transform.parent = GameManager.Instance.SkyManager.transform;
         spawned.transform.localPosition = new Vector3(x, y);
         return spawned;
+    }
+
+    /// <summary>
+    /// Spawns a prefab on the player and plays a frame, as when the ship flies into it.
+    /// </summary>
+    public static GameObject Touch(string prefab, ItemSlantShotController.ShotDirection direction = default)
+    {
+        var position = Player.transform.position;
+        var touched = Spawn(prefab, position.x - GameManager.Instance.SkyManager.transform.position.x, position.y);
+        if (touched.GetComponent<ItemSlantShotController>() != null) touched.GetComponent<ItemSlantShotController>().shotDirection = direction;
+        Driver.Step(Frame);
+        return touched;
     }
 
     /// <summary>
@@ -57,13 +97,60 @@ static class Play
     /// </summary>
     public static void Shoot(GameObject target)
     {
-        var shot = Spawn("Shot", target.transform.position.x, target.transform.position.y - 1f);
+        var shot = Spawn("Shot", target.transform.position.x - GameManager.Instance.SkyManager.transform.position.x,
+            target.transform.position.y - 1f);
         for (var i = 0; i < 10 && shot != null; i++) Driver.Step(Frame);
+    }
+
+    /// <summary>
+    /// Kills ground enemies one by one at (3, 3), away from the player.
+    /// </summary>
+    public static void KillGround(int count)
+    {
+        for (var i = 0; i < count; i++)
+        {
+            var enemy = Spawn("GroundEnemy", 3f, 3f);
+            Driver.Step(Frame);
+            for (var shots = 0; shots < 10 && enemy != null; shots++) Shoot(enemy);
+        }
+    }
+
+    /// <summary>
+    /// Spawns a boss and shoots its shields, then its core, until it is gone.
+    /// </summary>
+    public static void KillBoss()
+    {
+        var boss = Spawn("Boss", 0f, 4f);
+        Driver.Step(Frame);
+        var shields = boss.transform.Find("Shields");
+        for (var shots = 0; shots < 40 && shields != null; shots++) Shoot(shields.Find("Shield").gameObject);
+        var core = boss.transform.Find("Core").gameObject;
+        for (var shots = 0; shots < 40 && boss != null; shots++) Shoot(core);
+    }
+
+    /// <summary>
+    /// A bullet on the ship, then the second of waiting and the five of invincibility.
+    /// </summary>
+    public static void LoseLife()
+    {
+        Touch("Bullet");
+        For(5.1f);
+    }
+
+    /// <summary>
+    /// Holds the finger down at dx, dy pixels from the centre of the screen for one frame.
+    /// </summary>
+    public static void Drag(float dx, float dy = 0f)
+    {
+        Driver.SetMouse(true, new Vector3(270f + dx, 480f + dy));
+        Driver.Step(Frame);
     }
 
     public static T Find<T>(string name = null) => GameObject.Find(name ?? typeof(T).Name).GetComponent<T>();
 
-    public static string Text(string name) => Driver.Objects.First(o => o.name == name).GetComponent<Text>().text;
+    public static string Text(string name) => Named(name)[0].GetComponent<Text>().text;
 
-    public static int Count(string name) => Driver.Objects.Count(o => o.name == name);
+    public static List<GameObject> Named(string name) => Driver.Objects.Where(o => o.name == name).ToList();
+
+    public static int Count(string name) => Named(name).Count(o => o.activeSelf);
 }
