@@ -65,7 +65,8 @@ static class Play
     public static void Quiet()
     {
         Driver.Step(Frame);
-        UnityEngine.Object.Destroy(GameObject.Find("Stage" + SelectManager.SelectedStage + "(Clone)"));
+        foreach (var stage in Driver.Objects.Where(o => o.name.StartsWith("Stage") && o.name.EndsWith("(Clone)")))
+            UnityEngine.Object.Destroy(stage);
         Driver.Step(Frame);
     }
 
