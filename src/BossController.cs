@@ -1,7 +1,5 @@
-using UnityEngine;
-
 /// <summary>
-/// Boss core: takes hits like any enemy and, destroyed, clears the stage.
+/// The boss: hits on its core count against its shield and, destroyed, it clears the stage.
 /// </summary>
 public class BossController : EnemyController
 {
