@@ -243,7 +243,7 @@ public class JobTests
         Assert.Equal(new[] { (-1, 1), (1, 1), (-1, -1), (1, -1) }, signs);
 
         var backLeft = pods[ItemSlantShotController.ShotDirection.BackLeft];
-        var bullet = Play.Spawn("Bullet", backLeft.transform.position.x - GameManager.Instance.SkyManager.transform.position.x, backLeft.transform.position.y);
+        var bullet = Play.SpawnAt("Bullet", backLeft.transform.position);
         Driver.Step(Play.Frame);
         Assert.True(backLeft == null && bullet == null);
         Assert.Equal(1f, ship.GetComponent<SpriteRenderer>().color.a);

@@ -82,13 +82,22 @@ static class Play
     }
 
     /// <summary>
+    /// A copy of the scene's prefab under the SkyManager, at a world position.
+    /// </summary>
+    public static GameObject SpawnAt(string prefab, Vector3 position)
+    {
+        var spawned = Spawn(prefab, 0f, 0f);
+        spawned.transform.position = position;
+        return spawned;
+    }
+
+    /// <summary>
     /// Spawns a prefab on the player and plays a frame, as when the ship flies into it.
     /// </summary>
     public static GameObject Touch(string prefab, ItemSlantShotController.ShotDirection direction = default)
     {
-        var position = Player.transform.position;
-        var touched = Spawn(prefab, position.x - GameManager.Instance.SkyManager.transform.position.x, position.y);
-        if (touched.GetComponent<ItemSlantShotController>() != null) touched.GetComponent<ItemSlantShotController>().shotDirection = direction;
+        var touched = SpawnAt(prefab, Player.transform.position);
+        if (touched.GetComponent<ItemSlantShotController>() is ItemSlantShotController pod) pod.shotDirection = direction;
         Driver.Step(Frame);
         return touched;
     }
@@ -98,8 +107,7 @@ static class Play
     /// </summary>
     public static void Shoot(GameObject target)
     {
-        var shot = Spawn("Shot", target.transform.position.x - GameManager.Instance.SkyManager.transform.position.x,
-            target.transform.position.y - 1f);
+        var shot = SpawnAt("Shot", target.transform.position - new Vector3(0f, 1f));
         for (var i = 0; i < 10 && shot != null; i++) Driver.Step(Frame);
     }
 
