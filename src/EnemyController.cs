@@ -34,6 +34,12 @@ public class EnemyController : MonoBehaviour
     /// </summary>
     public bool Hit(int damge)
     {
+        // A hit after the killing one, before Destroy takes effect at the end of the frame, counts
+        // for nothing.
+        if (_shield < 0)
+        {
+            return false;
+        }
         _shield -= damge;
         // Strictly below zero, so an enemy with shield N survives hits totalling exactly N and
         // needs N+1 damage to die.

@@ -54,6 +54,12 @@ public class GroundEnemyController : MonoBehaviour
 
     public bool Hit(int damge)
     {
+        // A hit after the killing one, before Destroy takes effect at the end of the frame, counts
+        // for nothing.
+        if (_shield < 0)
+        {
+            return false;
+        }
         _shield -= damge;
         // Strictly below zero, so an enemy with shield N survives N points of damage; a shield of
         // 2 takes three 1-point hits.

@@ -320,6 +320,14 @@ public class JobTests
         Assert.True(enemy == null);
         Assert.Equal("00000200", Play.Text("Score"));
         Assert.Equal(1, Play.Count("Explosion(Clone)"));
+
+        // Two shots landing in one frame kill once.
+        var twice = Play.Spawn("Enemy1", 0f, 3f);
+        Driver.Step(Play.Frame);
+        Play.SpawnAt("Shot", twice.transform.position - new Vector3(0f, 1f));
+        Play.Shoot(twice);
+        Assert.Equal("00000300", Play.Text("Score"));
+        Assert.Equal(2, Play.Count("Explosion(Clone)"));
     }
 
     [Fact]
@@ -395,6 +403,7 @@ public class JobTests
         Assert.True(groundEnemy.GetComponent<SpriteRenderer>().enabled);
         Assert.True(groundEnemy.transform.Find("BulletCannon").GetComponent<BulletCannonManager>().enabled);
         Play.Shoot(groundEnemy);
+        Play.SpawnAt("Shot", groundEnemy.transform.position - new Vector3(0f, 1f));
         Play.Shoot(groundEnemy);
         var groundExplosion = Play.Named("GroundExplosion(Clone)").Single();
         Assert.Equal(ground, groundExplosion.transform.parent);
