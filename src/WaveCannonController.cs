@@ -14,7 +14,7 @@ public class WaveCannonController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         // 画面の外にいったら弾オブジェクトを削除
-        GameManager.Instance.CheckLocalBorder(transform.position, this.gameObject);
+        GameManager.Instance.CheckLocalBorder(transform.localPosition, this.gameObject);
 
 		transform.Translate(0.0f, -Speed * Time.deltaTime, 0.0f);
 	}
