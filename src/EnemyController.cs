@@ -32,7 +32,7 @@ public class EnemyController : MonoBehaviour
     /// <summary>
     /// Returns true only on the hit that destroys the enemy.
     /// </summary>
-    public bool Hit(int damge)
+    public bool Hit(int damage)
     {
         // A hit after the killing one, before Destroy takes effect at the end of the frame, counts
         // for nothing.
@@ -40,7 +40,7 @@ public class EnemyController : MonoBehaviour
         {
             return false;
         }
-        _shield -= damge;
+        _shield -= damage;
         // Strictly below zero, so an enemy with shield N survives hits totalling exactly N and
         // needs N+1 damage to die.
         if (_shield < 0)

@@ -52,7 +52,7 @@ public class GroundEnemyController : MonoBehaviour
         }
     }
 
-    public bool Hit(int damge)
+    public bool Hit(int damage)
     {
         // A hit after the killing one, before Destroy takes effect at the end of the frame, counts
         // for nothing.
@@ -60,7 +60,7 @@ public class GroundEnemyController : MonoBehaviour
         {
             return false;
         }
-        _shield -= damge;
+        _shield -= damage;
         // Strictly below zero, so an enemy with shield N survives N points of damage; a shield of
         // 2 takes three 1-point hits.
         if (_shield < 0)
