@@ -17,13 +17,11 @@ public class SkyManager : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float paralax;
-
         // キャラクターのX座標
         var pos = GameManager.Instance.Player.transform.localPosition;
 
-        paralax = pos.x * WidthRate;
+        var parallax = pos.x * WidthRate;
         // Only X is driven here; Y keeps its current value.
-        transform.localPosition = new Vector3(-paralax, transform.localPosition.y);
+        transform.localPosition = new Vector3(-parallax, transform.localPosition.y);
     }
 }

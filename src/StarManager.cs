@@ -61,10 +61,10 @@ public class StarManager : MonoBehaviour
                 // Below -17 a star jumps to 17, 34 units up, keeping its pair tiling the screen.
                 float y = (star.transform.localPosition.y < -17) ? (17.0f) : (star.transform.localPosition.y);
                 // Parallax shrinks with depth: 0.25, 0.125 and about 0.083 of player X.
-                float paralax = GameManager.Instance.Player.transform.localPosition.x * (0.25f / (1 + i));
+                float parallax = GameManager.Instance.Player.transform.localPosition.x * (0.25f / (1 + i));
 
                 // X is overwritten every frame, so only Y accumulates movement.
-                star.transform.localPosition = new Vector3(-paralax, y);
+                star.transform.localPosition = new Vector3(-parallax, y);
                 star.transform.Translate(0.0f, -Time.deltaTime * Speeds[i], 0.0f);
             }
         }
