@@ -73,7 +73,7 @@ public class SelectManager : MonoBehaviour
         // twice.
         if (fadePanelController.IsWait())
         {
-            Difficulty difficulty = (Difficulty)System.Enum.ToObject(typeof(Difficulty), difficultyValue);
+            var difficulty = (Difficulty)difficultyValue;
             if (difficulty != _selectedDifficulty)
             {
                 AudioManager.Instance.PlaySoundEffect(AudioManager.SoundEffect.Select);
